@@ -47,9 +47,7 @@ namespace MileDex
             catch (WebException exception)
             {
                 i_ErrorCounter++;
-                // Only the tenth failure in a row throws this exception; from the eleventh on the
-                // counter exceeds 10 and the original WebException is rethrown again.
-                if (i_ErrorCounter == 10)
+                if (i_ErrorCounter >= 10)
                 {
                     throw new LsJsonWebserviceException();
                 }
@@ -63,8 +61,7 @@ namespace MileDex
                         
                     }
                 }
-                // Rethrowing with "throw exception" restarts the stack trace at this line.
-                throw exception;
+                throw;
             }
         }
 
