@@ -30,7 +30,7 @@ namespace MileDex
                 // With no address configured nothing is requested, and GetData then returns null.
                 return String.Empty;
             }
-            var httpWebRequest = (HttpWebRequest)WebRequest.Create(m_sWebserviceUrl);
+            var httpWebRequest = WebRequest.Create(m_sWebserviceUrl);
 
             try
             {
@@ -57,7 +57,7 @@ namespace MileDex
                     using (Stream stream = httpResponse.GetResponseStream())
                     {
                         StreamReader reader = new StreamReader(stream, Encoding.UTF8);
-                        String json = reader.ReadToEnd();
+                        reader.ReadToEnd();
                         
                     }
                 }
